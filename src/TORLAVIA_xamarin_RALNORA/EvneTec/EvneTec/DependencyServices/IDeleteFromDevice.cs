@@ -1,0 +1,7 @@
+namespace EvneTec.Helpers
+{
+    public interface IDeleteFromDevice
+    {
+        void DeleteFile(string source);
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvneTec.Helpers
+{
+    public interface IPhoneCall
+    {
+        void MakeQuickCall(string mobileNumber);
+    }
+}

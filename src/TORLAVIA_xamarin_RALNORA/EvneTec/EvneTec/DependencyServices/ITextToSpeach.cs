@@ -1,0 +1,8 @@
+namespace EvneTec
+{
+	//Speak Text
+	public interface ITextToSpeech
+	{
+		void Speak(string text);
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace EvneTec.Helpers
+{
+    public interface IVersionCode
+    {
+        string Version { get; }
+    }
+}
