@@ -29,7 +29,7 @@ namespace EvneTec.Views {
 			}
 		}
 
-		private async Task Logout_Clicked(object sender, EventArgs e) {
+		private async void Logout_Clicked(object sender, EventArgs e) {
 			if (await DisplayAlert("Logout?", "Are you sure", "Yes", "No")) {
 				Application.Current.Properties.Clear();
 				await Application.Current.SavePropertiesAsync();

@@ -37,7 +37,7 @@ namespace EvneTec.Views
             }
         }
 
-        async Task Logout_Clicked(object sender, EventArgs e)
+        async void Logout_Clicked(object sender, EventArgs e)
         {
             if (await DisplayAlert("Logout?", "Are you sure", "Yes", "No"))
             {

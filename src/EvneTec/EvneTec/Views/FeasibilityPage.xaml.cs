@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Plugin.ImageResizer;
 using Plugin.Media;
 using Xamarin.Forms.Xaml;
-using EvneTec.Interfaces;
 using Plugin.Connectivity;
 
 namespace EvneTec.Views
@@ -51,7 +50,7 @@ namespace EvneTec.Views
             BindingContext = viewModel;
         }
 
-        async Task Logout_Clicked(object sender, EventArgs e)
+        async void Logout_Clicked(object sender, EventArgs e)
         {
             if (await DisplayAlert("Logout?", "Are you sure", "Yes", "No"))
             {
@@ -269,7 +268,7 @@ namespace EvneTec.Views
             }
         }
 
-        async Task SectionCode_TextChanged(object sender, TextChangedEventArgs e)
+        async void SectionCode_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (viewModel.feasibilityDetails.SectionCode.Length == 0)
             {
@@ -376,6 +375,12 @@ namespace EvneTec.Views
             tab2.IsVisible = true;
             tab3.IsVisible = false;
         }
+
+        async void btnPreview_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new PreviewFeasibilityDetails(viewModel.feasibilityDetails));
+        }
+
         protected async override void OnAppearing()
         {
             if (!CrossConnectivity.Current.IsConnected)

@@ -19,7 +19,7 @@ namespace EvneTec.Views
         }
 
 
-        async Task Next_Clicked(object sender, EventArgs e)
+        async void Next_Clicked(object sender, EventArgs e)
         {
             if (string.IsNullOrEmpty(MobileNumber.Text))
             {

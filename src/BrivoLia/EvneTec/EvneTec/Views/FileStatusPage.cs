@@ -25,10 +25,10 @@ namespace EvneTec.Views
         protected override async void OnAppearing()
         {
             if (Xamarin.Forms.Application.Current.Properties.Count == 0 || Xamarin.Forms.Application.Current.Properties.ContainsKey("mobileNumber") == false)
-                await Navigation.PushAsync(new EvneTec.Login());
+                await Navigation.PushAsync(new EvneTec.Views.Login());
             base.OnAppearing();
         }
-        async Task Logout_Clicked(System.Object sender, System.EventArgs e)
+        async void Logout_Clicked(System.Object sender, System.EventArgs e)
         {
             bool YesNo = await DisplayAlert("Logout?", "Are you sure", "Yes", "No");
             if (YesNo)
@@ -39,7 +39,7 @@ namespace EvneTec.Views
                 OnAppearing();
             }
         }
-        async Task btnCheckStatus_Clicked(System.Object sender, System.EventArgs e)
+        async void btnCheckStatus_Clicked(System.Object sender, System.EventArgs e)
         {
             if (String.IsNullOrEmpty(txtfileNumber.Text))
             {

@@ -72,7 +72,7 @@ namespace EvneTec.Views
            
         }
 
-        async void Clicked_GoToRaodCuttingList(object sender, SelectedItemChangedEventArgs args)
+        async void Clicked_GoToRaodCuttingList(object sender, EventArgs args)
         {
             await Navigation.PushAsync(new RoadCuttingListPage());
         }
@@ -86,7 +86,7 @@ namespace EvneTec.Views
             }
         }
 
-        async Task Logout_Clicked(object sender, EventArgs e)
+        async void Logout_Clicked(object sender, EventArgs e)
         {
             if (await DisplayAlert("Logout?", "Are you sure", "Yes", "No"))
             {
@@ -273,7 +273,7 @@ namespace EvneTec.Views
             TakePicture(ImgRoadCutting);
         }
 
-        public async Task Clicked_Save(object sender, EventArgs e)
+        public async void Clicked_Save(object sender, EventArgs e)
         {
 
             try

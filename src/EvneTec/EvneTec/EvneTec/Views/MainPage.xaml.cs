@@ -1,6 +1,5 @@
 using EvneTec.Models;
 using EvneTec.Services;
-using EvneTec.Services.Models;
 using EvneTec.Views;
 using System;
 using System.Collections.Generic;
@@ -24,6 +23,10 @@ namespace EvneTec
         public MainPage()
         {
             InitializeComponent();
+            menuList = new List<MenuItems>();
+            menuList.Add(new MenuItems() { Title = "Home", Icon = "home.png", TargetType = typeof(CategoryorFileStatusPage) });
+            menuList.Add(new MenuItems() { Title = "Settings", Icon = "settings.png", TargetType = typeof(SettingsPage) });
+            navigationDrawerList.ItemsSource = menuList;
             _offlineDataStore = new OfflineDataStore();
             if (Application.Current.Properties.Count == 0 || !Application.Current.Properties.ContainsKey("mobileNumber"))
             {

@@ -178,7 +178,7 @@ namespace EvneTec.Views
 
         }
 
-        async Task Logout_Clicked(object sender, EventArgs e)
+        async void Logout_Clicked(object sender, EventArgs e)
         {
             try
             {
@@ -254,7 +254,7 @@ namespace EvneTec.Views
         }
 
 
-        async Task refreshData_Clicked(object sender, EventArgs e)
+        async void refreshData_Clicked(object sender, EventArgs e)
         {
             if (!CrossConnectivity.Current.IsConnected)
             {

@@ -22,7 +22,7 @@ namespace EvneTec.Views
             viewModel.PendingFiles.CollectionChanged += FilesList_CollectionChanged;
 
         }
-        async Task Logout_Clicked(object sender, EventArgs e)
+        async void Logout_Clicked(object sender, EventArgs e)
         {
             var result = await DisplayAlert("Logout?", "Are you sure", "Yes", "No");
             if(result == true)

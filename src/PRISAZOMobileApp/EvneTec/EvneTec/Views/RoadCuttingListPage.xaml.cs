@@ -20,7 +20,7 @@ namespace EvneTec.Views
             viewModel.RoadCuttingList.CollectionChanged += RoadCuttingList_CollectionChanged;
         }
 
-        async System.Threading.Tasks.Task Logout_Clicked(object sender, EventArgs e)
+        async void Logout_Clicked(object sender, EventArgs e)
         {
             if (await DisplayAlert("Logout?", "Are you sure", "Yes", "No"))
             {

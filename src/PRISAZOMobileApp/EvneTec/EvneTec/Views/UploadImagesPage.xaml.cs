@@ -60,7 +60,7 @@ namespace EvneTec.Views
                 await Navigation.PushAsync(new Login());
             }
         }
-        private async Task Logout_Clicked(object sender, EventArgs e)
+        private async void Logout_Clicked(object sender, EventArgs e)
         {
             if (await DisplayAlert("Logout?", "Are you sure", "Yes", "No"))
             {

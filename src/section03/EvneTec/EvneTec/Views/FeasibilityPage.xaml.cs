@@ -25,7 +25,7 @@ namespace EvneTec.Views
     public partial class FeasibilityPage : ContentPage
     {
         
-        private async Task btnSubmit_Clicked(object sender, EventArgs e)
+        private async void btnSubmit_Clicked(object sender, EventArgs e)
         {
             bool IsL1MeasurementBookPresent = await viewModel.IsFeasibilityHeaderExistWithFileNumber(JsonConvert.DeserializeObject<string>(Xamarin.Forms.Application.Current.Properties["fileNumber"].ToString()));
 

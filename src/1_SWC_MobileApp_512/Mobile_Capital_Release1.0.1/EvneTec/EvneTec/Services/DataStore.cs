@@ -11,7 +11,7 @@ namespace EvneTec.Services
 {
     public class DataStore : IDataStore
     {
-        private string Baseurl = "https://erp.watersupply.example/swcfeasibilitymobileapi/api/";
+        private string Baseurl = Environment.GetEnvironmentVariable("EVNETEC_API_URL") ?? "https://erp.watersupply.example/swcfeasibilitymobileapi/api/";
         private bool isInitialized;
         public async Task<bool> IsFeasibilityHeaderExistWithFileNumber(string fileNumber)
         {

@@ -1,0 +1,7 @@
+namespace EvneTec.Models
+{
+    public enum ActivityDataTypes
+    {
+        RoadCutting
+    }
+}
