@@ -4,7 +4,7 @@
 set -e
 cd "$(dirname "$0")/.."
 port=${EVNETEC_API_PORT:-5123}
-dotnet build EvneTec.sln -v q -nologo >&2
+dotnet build EvneTec.sln -v q -nologo "-clp:NoSummary;ErrorsOnly" >&2
 dotnet stubs/SwcApi/bin/Debug/net10.0/SwcApi.dll "$port" &
 api=$!
 trap 'kill $api' EXIT
