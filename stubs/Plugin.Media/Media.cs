@@ -42,12 +42,14 @@ namespace Plugin.Media
             public bool IsCameraAvailable => true;
             public bool IsTakePhotoSupported => true;
 
-            // The photo: Forms.DataFolder/Directory/Name.jpg, a white 640x480 JPEG.
+            // The photo: Forms.DataFolder/Directory/Name.jpg (Name_1.jpg, ... when taken), a white 640x480 JPEG.
             public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
             {
                 var folder = Path.Combine(Xamarin.Forms.Forms.DataFolder, options.Directory ?? "");
                 Directory.CreateDirectory(folder);
                 var path = Path.Combine(folder, options.Name + ".jpg");
+                for (var i = 1; File.Exists(path); i++)
+                    path = Path.Combine(folder, options.Name + "_" + i + ".jpg");
                 using (var bitmap = new SKBitmap(640, 480))
                 {
                     bitmap.Erase(SKColors.White);

@@ -233,6 +233,9 @@ namespace EvneTec.ViewModels
 
 			LoadItemsCommand = new Command(async () =>
 			{
+				// once per page: reloading a list clears its picker's selection (on coming back from the preview)
+				if (categories.Count != 0)
+					return;
 				var sectionDetails = JsonConvert.DeserializeObject<Section>(Application.Current.Properties["sectionDetails"].ToString());
 				ShowLoading();
 				try
