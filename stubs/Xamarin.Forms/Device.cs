@@ -13,7 +13,7 @@ namespace Xamarin.Forms
         public static T OnPlatform<T>(T iOS, T Android, T WinPhone) =>
             RuntimePlatform == Device.iOS ? iOS : RuntimePlatform == Device.Android ? Android : WinPhone;
 
-        /// <summary>The platform records the address (and Show() prints it); nothing is opened.</summary>
+        /// <summary>The platform records the address (and the action that opened it prints it); nothing is opened.</summary>
         public static void OpenUri(Uri uri) => FormsApplicationActivity.Platform.OpenUri(uri);
     }
 }

@@ -174,9 +174,11 @@ namespace Xamarin.Forms.Platform.Android
         });
 
         /// <summary>One typed action: show | type NAME TEXT | tap NAME | pick NAME INDEX | choose NAME INDEX | toggle NAME |
-        /// back | answer yes|no|ok. NAME is an x:Name or a caption (a type NAME with spaces is "quoted"). Returns Show().</summary>
+        /// back | answer yes|no|ok. NAME is an x:Name or a caption (a NAME with spaces may be "quoted"). Returns Show() and
+        /// the addresses this action opened.</summary>
         public string Do(string actionLine)
         {
+            var opened = OpenedUris.Count;
             var line = actionLine.Trim();
             var space = line.IndexOf(' ');
             var verb = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
@@ -184,7 +186,7 @@ namespace Xamarin.Forms.Platform.Android
             int Index(out string name)
             {
                 var last = rest.LastIndexOf(' ');
-                name = last < 0 ? "" : rest.Substring(0, last).Trim();
+                name = last < 0 ? "" : rest.Substring(0, last).Trim().Trim('"');
                 return int.TryParse(rest.Substring(last + 1), out var i) && last > 0 ? i : throw new ArgumentException($"Usage: {verb} NAME INDEX");
             }
             switch (verb)
@@ -199,15 +201,15 @@ namespace Xamarin.Forms.Platform.Android
                     var target = (cut < 0 ? rest : rest.Substring(0, cut)).Trim('"');
                     Type(target, cut < 0 || cut >= rest.Length ? "" : rest.Substring(cut + 1));
                     break;
-                case "tap": Tap(rest); break;
+                case "tap": Tap(rest.Trim('"')); break;
                 case "pick": { var i = Index(out var n); Pick(n, i); break; }
                 case "choose": { var i = Index(out var n); Choose(n, i); break; }
-                case "toggle": Toggle(rest); break;
+                case "toggle": Toggle(rest.Trim('"')); break;
                 case "back": Back(); break;
                 case "answer": Answer(rest); break;
                 default: throw new ArgumentException($"Unknown action '{verb}' (show, type, tap, pick, choose, toggle, back, answer)");
             }
-            return Show();
+            return string.Join(Environment.NewLine, new[] { Show() }.Concat(OpenedUris.Skip(opened).Select(u => "opened: " + u)));
         }
 
         /// <summary>The page the user sees, as text.</summary>
@@ -233,7 +235,6 @@ namespace Xamarin.Forms.Platform.Android
                 foreach (var a in alerts)
                     lines.Add((string.IsNullOrEmpty(a.Title) ? "alert: " : $"alert \"{a.Title}\": ") + a.Message
                               + (a.Accept == null ? "" : $" [{a.Accept}]") + $" [{a.Cancel}]");
-            lines.AddRange(OpenedUris.Select(u => "opened: " + u));
             return string.Join(Environment.NewLine, lines);
         });
 
