@@ -13,15 +13,6 @@ namespace EvneTec.Tests
     {
         const string NoHeader = "Please contact administrator, there is some issue with this file!";
 
-        // Home -> Feasibility -> category -> file -> Feasibility.
-        static void OpenFeasibility(Phone phone, int category = 0, int file = 0)
-        {
-            phone.App.Tap("btnFeasibility");
-            phone.App.Choose("ItemsListView", category);
-            phone.App.Choose("ItemsListView", file);
-            phone.App.Tap("btnFeasibility");
-        }
-
         static bool Shown(Phone phone, string name) => phone.App.OnUi(() => phone.App.Find<Label>(name).IsVisible);
 
         static string Text(Phone phone, string entry) => phone.App.Find<Entry>(entry).Text;
@@ -54,7 +45,7 @@ namespace EvneTec.Tests
             using var api = new SwcApi();
             using var phone = new Phone(api);
             phone.LogIn(api);
-            OpenFeasibility(phone);
+            phone.OpenFile(0, 0, "btnFeasibility");
             var page = Assert.IsType<FeasibilityPage>(phone.App.CurrentPage);
             var shown = phone.App.Show();
             foreach (var text in new[] { "FN1001", "Suresh Reddy", "General Scheme | BPL Scheme", "0101" })
@@ -96,7 +87,7 @@ namespace EvneTec.Tests
             File.Delete(dataFile);
             using var phone = new Phone(api);
             phone.LogIn(api);
-            OpenFeasibility(phone);
+            phone.OpenFile(0, 0, "btnFeasibility");
             phone.App.Type("Plot Area in Sq Yards", "0");
             phone.App.Type("Total Plinth Area", "0");
             phone.App.Tap("Next");
@@ -141,7 +132,7 @@ namespace EvneTec.Tests
             using var api = new SwcApi();
             using var phone = new Phone(api);
             phone.LogIn(api);
-            OpenFeasibility(phone, category: 1);
+            phone.OpenFile(1, 0, "btnFeasibility");
             Assert.Equal(("Feasibility", NoHeader), (phone.App.WaitingAlert.Title, phone.App.WaitingAlert.Message));
             phone.App.Answer("ok");
             Assert.IsType<CategoryorFileStatusPage>(phone.App.CurrentPage);
@@ -153,7 +144,7 @@ namespace EvneTec.Tests
             using var api = new SwcApi();
             using var phone = new Phone(api);
             phone.LogIn(api);
-            OpenFeasibility(phone);
+            phone.OpenFile(0, 0, "btnFeasibility");
             phone.App.Type("Plot Area in Sq Yards", "120");
             Assert.Equal(100.334448m, decimal.Round(decimal.Parse(Text(phone, "Plot Area in Sq Mtrs")), 6));
             phone.App.Type("Plot Area in Sq Mtrs", "100");
@@ -168,7 +159,7 @@ namespace EvneTec.Tests
             using var api = new SwcApi();
             using var phone = new Phone(api);
             phone.LogIn(api);
-            OpenFeasibility(phone);
+            phone.OpenFile(0, 0, "btnFeasibility");
             FillSteps(phone);
             phone.App.Tap("Preview");
             Assert.IsType<PreviewFeasibilityDetails>(phone.App.CurrentPage);

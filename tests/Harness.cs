@@ -95,6 +95,15 @@ namespace EvneTec.Tests
             return App.Do("tap Button2");
         }
 
+        // Home -> Feasibility -> category -> file -> the file's page (a button on its details).
+        public void OpenFile(int category, int file, string page)
+        {
+            App.Tap("btnFeasibility");
+            App.Choose("ItemsListView", category);
+            App.Choose("ItemsListView", file);
+            App.Tap(page);
+        }
+
         public void Dispose() => App.Dispose();
     }
 

@@ -145,9 +145,7 @@ namespace EvneTec.Tests
             using var api = new SwcApi();
             using var phone = new Phone(api);
             phone.LogIn(api);
-            OpenCategory(phone, 0);
-            phone.App.Choose("ItemsListView", 0);
-            phone.App.Tap("btnDocuments");
+            phone.OpenFile(0, 0, "btnDocuments");
             var list = phone.App.Find<ListView>("ItemsListView");
             Assert.Equal(2, list.ItemsSource.Cast<FeasibilityDocumentDetails>().Count());
 

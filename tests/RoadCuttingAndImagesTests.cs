@@ -8,19 +8,10 @@ using Xunit;
 
 namespace EvneTec.Tests
 {
-    // Jobs 15, 16, 17, 18: road cutting, saved road cuttings, upload images, offline files.
+    // Jobs 15, 16, 17, 18: road cutting, saved road cuttings, upload images, offline files (category 0001's files 0: FN1001, 1: FN1002).
     public class RoadCuttingAndImagesTests
     {
         const string Position = "17.4,78.4";
-
-        // home -> Feasibility -> category 0001 -> file (0: FN1001, 1: FN1002) -> the file's page
-        static void Open(Phone phone, int file, string page)
-        {
-            phone.App.Tap("btnFeasibility");
-            phone.App.Choose("ItemsListView", 0);
-            phone.App.Choose("ItemsListView", file);
-            phone.App.Tap(page);
-        }
 
         static void Home(Phone phone)
         {
@@ -66,7 +57,7 @@ namespace EvneTec.Tests
             using var phone = new Phone(api);
             using var position = new Setting("EVNETEC_POSITION", Position);
             phone.LogIn(api);
-            Open(phone, 0, "btnRoadCutting");
+            phone.OpenFile(0, 0, "btnRoadCutting");
             Assert.Equal("0.3", phone.App.Find<Entry>("TxtCuttingWidth").Text);
 
             phone.App.Pick("roadType", 2);
@@ -95,7 +86,7 @@ namespace EvneTec.Tests
             using var position = new Setting("EVNETEC_POSITION", Position);
             phone.LogIn(api);
             api.Dispose();
-            Open(phone, 1, "btnRoadCutting");
+            phone.OpenFile(0, 1, "btnRoadCutting");
             RoadCutting(phone, 0, "5", "0.2");
             Assert.Contains("Data has been saved in offline mode", phone.App.WaitingAlert.Message);
             phone.App.Answer("ok");
@@ -115,7 +106,7 @@ namespace EvneTec.Tests
             using var phone = new Phone(api);
             using var position = new Setting("EVNETEC_POSITION", Position);
             phone.LogIn(api);
-            Open(phone, 0, "btnRoadCutting");
+            phone.OpenFile(0, 0, "btnRoadCutting");
             phone.App.Type("TxtCuttingWidth", "");
             phone.App.Tap("btnSave");
             foreach (var required in new[] { "ReqroadType", "ReqCuttingLength", "ReqCuttingWidth", "ReqDepth", "ReqImgRoadCutting" })
@@ -148,7 +139,7 @@ namespace EvneTec.Tests
             using var api = new SwcApi();
             using var phone = new Phone(api);
             phone.LogIn(api);
-            Open(phone, 0, "btnRoadCutting");
+            phone.OpenFile(0, 0, "btnRoadCutting");
             phone.App.Tap("Show Saved Road Cutting Details");
             Assert.IsType<RoadCuttingListPage>(phone.App.CurrentPage);
             string[] Shown() => phone.App.Find<ListView>("ItemsListView").ItemsSource.Cast<ConnectionFeasibilityRoadCuttingCharges>().Select(c => c.RoadType).ToArray();
@@ -171,7 +162,7 @@ namespace EvneTec.Tests
             using var phone = new Phone(api);
             using var position = new Setting("EVNETEC_POSITION", Position);
             phone.LogIn(api);
-            Open(phone, 1, "btnUploadImages");
+            phone.OpenFile(0, 1, "btnUploadImages");
             ThreeImages(phone);
             Assert.Equal("Images Captured Successfully", phone.App.WaitingAlert.Message);
             phone.App.Answer("ok");
@@ -188,7 +179,7 @@ namespace EvneTec.Tests
             using var api = new SwcApi();
             using var phone = new Phone(api);
             phone.LogIn(api);
-            Open(phone, 1, "btnUploadImages");
+            phone.OpenFile(0, 1, "btnUploadImages");
             phone.App.Tap("btnNext");
             foreach (var required in new[] { "ReqImgCapturePremisis", "ReqImgCapturePremisisDepth", "ReqImgTappingPoint", "ReqImgTappingPointDepth", "ReqImgReceivingPoint", "ReqImgReceivingPointDepth" })
                 Assert.True(Visible(phone, required), required);
@@ -220,7 +211,7 @@ namespace EvneTec.Tests
             using var position = new Setting("EVNETEC_POSITION", Position);
             phone.LogIn(api);
             api.Dispose();
-            Open(phone, 1, "btnRoadCutting");
+            phone.OpenFile(0, 1, "btnRoadCutting");
             RoadCutting(phone, 2, "2", "1");
             phone.App.Answer("ok");
             phone.App.Tap("btnUploadImages");
@@ -236,7 +227,7 @@ namespace EvneTec.Tests
             Home(phone);
 
             using var again = new SwcApi(null, api.Port);
-            Open(phone, 1, "btnUploadImages");
+            phone.OpenFile(0, 1, "btnUploadImages");
             ThreeImages(phone);
             Assert.Equal("Tapping points already saved, please retry from offline mode.", phone.App.WaitingAlert.Message);
             phone.App.Answer("ok");
@@ -268,7 +259,7 @@ namespace EvneTec.Tests
             using var position = new Setting("EVNETEC_POSITION", Position);
             phone.LogIn(api);
             phone.App.OnUi(() => { Forms.Init(Device.iOS, phone.DataFolder); return 0; });
-            Open(phone, 0, "btnRoadCutting");
+            phone.OpenFile(0, 0, "btnRoadCutting");
             phone.App.Tap("BtnCaptureImage");
             Assert.Null(phone.App.WaitingAlert);
             Assert.True(Visible(phone, "BtnReCaptureImage"));
