@@ -21,6 +21,9 @@ namespace EvneTec.Tests
             Assert.Equal(0.9 * 2200 + 0.6 * 2800, dataStore.GetRoadCuttingCharge(0.9, 0.6, 0).Result, 6);
             var layout = dataStore.GetFeasibilityConnLayoutMobileAppDetails("FN1002").Result;
             Assert.Equal(new[] { 3m, 5m, 2m }, new[] { layout.CCRoadLengthField, layout.BTRoadLengthField, layout.OrdinaryRoadLengthField });
+
+            api.Dispose();
+            Assert.ThrowsAny<Exception>(() => dataStore.GetRoadCuttingCharge(0.9, 0.6, 0).Result);
         }
     }
 }

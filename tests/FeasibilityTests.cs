@@ -78,9 +78,12 @@ namespace EvneTec.Tests
         [Fact]
         public void EachStep_ShowsItsRequiredMessages_AndGoesOnOnlyWhenTheyAreMet()
         {
-            // FN1001 without a category on the phone: nothing of step 1 but the plot areas and plinth area is prefilled
+            // FN1001 with a category the API does not list, a fractional plot area and no sewerage pipe size: nothing of
+            // step 1 but the plot areas and plinth area is prefilled
             var data = JsonNode.Parse(File.ReadAllText(SwcApi.DataFile));
-            data["Files"][0]["CategoryType"] = "";
+            data["Files"][0]["CategoryType"] = "Residential";
+            data["Files"][0]["PlotArea"] = "200.5";
+            data["Files"][0]["SeweragePipeSize"] = "";
             var dataFile = Path.GetTempFileName();
             File.WriteAllText(dataFile, data.ToJsonString());
             using var api = new SwcApi(dataFile);
@@ -88,6 +91,8 @@ namespace EvneTec.Tests
             using var phone = new Phone(api);
             phone.LogIn(api);
             phone.OpenFile(0, 0, "btnFeasibility");
+            Assert.Equal(200.5m, decimal.Round(decimal.Parse(Text(phone, "Plot Area in Sq Yards")), 6));
+            Assert.Equal(-1, phone.App.Find<Picker>("Picker_Category").SelectedIndex);
             phone.App.Type("Plot Area in Sq Yards", "0");
             phone.App.Type("Total Plinth Area", "0");
             phone.App.Tap("Next");
@@ -167,6 +172,11 @@ namespace EvneTec.Tests
             foreach (var text in new[] { "FN1001", "General Scheme", "Domestic", "150", "2", "15 MM" })
                 Assert.Contains("label: " + text, shown);
 
+            api.Dispose();
+            phone.App.Tap("Submit");
+            Assert.Equal("Error", phone.App.WaitingAlert.Title);
+            phone.App.Answer("ok");
+            using var again = new SwcApi(null, api.Port);
             phone.App.Tap("Submit");
             Assert.Equal("Feasibility Approved", Status("FN1001"));
             phone.App.Back();

@@ -107,6 +107,12 @@ namespace EvneTec.Tests
             using var position = new Setting("EVNETEC_POSITION", Position);
             phone.LogIn(api);
             phone.OpenFile(0, 0, "btnRoadCutting");
+            File.WriteAllText(Path.Combine(phone.DataFolder, "TORLAVIA"), "");
+            phone.App.Tap("BtnCaptureImage");
+            Assert.Equal("Error", phone.App.WaitingAlert.Title);
+            phone.App.Answer("ok");
+            Assert.True(phone.App.Find<Button>("btnSave").IsEnabled);
+            File.Delete(Path.Combine(phone.DataFolder, "TORLAVIA"));
             phone.App.Type("TxtCuttingWidth", "");
             phone.App.Tap("btnSave");
             foreach (var required in new[] { "ReqroadType", "ReqCuttingLength", "ReqCuttingWidth", "ReqDepth", "ReqImgRoadCutting" })
@@ -126,10 +132,14 @@ namespace EvneTec.Tests
             Assert.False(Visible(phone, "ReqDepth"));
             Assert.IsType<RoadCuttingPage>(phone.App.CurrentPage);
 
+            phone.App.Tap("BtnCaptureImage");
             phone.App.Tap("Cancel");
             Assert.Equal(-1, phone.App.Find<Picker>("roadType").SelectedIndex);
             foreach (var required in new[] { "ReqroadType", "ReqCuttingLength", "ReqCuttingWidth", "ReqDepth", "ReqLayers", "ReqImgRoadCutting" })
                 Assert.False(Visible(phone, required), required);
+            phone.App.Tap("btnSave");
+            Assert.True(Visible(phone, "ReqroadType"));
+            Assert.True(Visible(phone, "ReqImgRoadCutting"));
             Assert.Empty(App.Database.GetRoadCuttingListAsync().Result);
         }
 
@@ -171,6 +181,10 @@ namespace EvneTec.Tests
                 Assert.Contains("already", new DataStore().UploadImage(new FeasibilityImageDetail { FileNumber = "FN1002", ImageType = type }).Result);
             Assert.Empty(App.Database.GetFeasibilityImgListAsync().Result);
             Assert.Empty(Photos(phone));
+            // what the app stored after the photos is still there after a restart
+            phone.Dispose();
+            using var again = new Phone(api, phone.DataFolder);
+            Assert.True(Application.Current.Properties.ContainsKey("caputreImages_FN1002"));
         }
 
         [Fact]

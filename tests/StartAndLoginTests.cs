@@ -1,4 +1,5 @@
 using System.IO;
+using EvneTec.Services;
 using EvneTec.Views;
 using Xamarin.Forms;
 using Xunit;
@@ -59,7 +60,14 @@ namespace EvneTec.Tests
             Assert.True(app.Find<Label>("lblError").IsVisible);
             Assert.IsType<Login>(app.CurrentPage);
 
-            app.Type("OTP", otp);
+            // the number asks for an OTP again elsewhere: the API checks the OTP, so only its latest one is accepted
+            if (new DataStore().GetOtp("9876543210").Result != otp)
+            {
+                app.Type("OTP", otp);
+                app.Tap("Button2");
+                Assert.IsType<Login>(app.CurrentPage);
+            }
+            app.Type("OTP", api.Otp("9876543210"));
             app.Tap("Button2");
             Assert.IsType<CategoryorFileStatusPage>(app.CurrentPage);
             Assert.Equal("\"9876543210\"", Application.Current.Properties["mobileNumber"]);
@@ -147,6 +155,12 @@ namespace EvneTec.Tests
             Assert.Empty(Application.Current.Properties);
             Assert.Empty(App.Database.GetFilesList().Result);
             Assert.Empty(App.Database.GetSectionDetails().Result);
+
+            phone.LogIn(api);
+            phone.OpenFile(0, 0, "btnFeasibility");
+            phone.App.Tap("Logout");
+            phone.App.Answer("yes");
+            Assert.IsType<Login>(phone.App.CurrentPage);
         }
 
         [Fact]

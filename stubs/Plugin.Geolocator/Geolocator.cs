@@ -21,6 +21,7 @@ namespace Plugin.Geolocator.Abstractions
         bool IsGeolocationAvailable { get; }
         bool IsGeolocationEnabled { get; }
         Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading = false, ListenerSettings listenerSettings = null);
+        Task<bool> StopListeningAsync();
         Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false);
     }
 }
@@ -41,6 +42,8 @@ namespace Plugin.Geolocator
 
             public Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading = false, ListenerSettings listenerSettings = null)
                 => Task.FromResult(IsGeolocationAvailable);
+
+            public Task<bool> StopListeningAsync() => Task.FromResult(true);
 
             public Task<Position> GetPositionAsync(TimeSpan? timeout = null, CancellationToken? token = null, bool includeHeading = false)
             {

@@ -279,7 +279,7 @@ namespace Xamarin.Forms
     }
 
     /// <summary>Application.Properties in a file of the data folder. Strings are stored; an entry whose value cannot be
-    /// stored (an Image, say) is left out of the file and stays only in memory.</summary>
+    /// stored (an Image, say) fails the whole save, as Xamarin.Forms' serializer does: the file stays as it was.</summary>
     static class PropertyStore
     {
         static readonly object gate = new object();
@@ -298,10 +298,10 @@ namespace Xamarin.Forms
 
         internal static void Save(IDictionary<string, object> properties)
         {
-            if (File == null)
+            if (File == null || properties.Values.Any(v => !(v is string)))
                 return;
             var doc = new XElement("properties",
-                properties.Where(p => p.Value is string).Select(p => new XElement("p", new XAttribute("key", p.Key), (string)p.Value)));
+                properties.Select(p => new XElement("p", new XAttribute("key", p.Key), (string)p.Value)));
             lock (gate)
             {
                 doc.Save(File + ".tmp");

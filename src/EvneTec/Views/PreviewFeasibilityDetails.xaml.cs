@@ -1,6 +1,7 @@
 using EvneTec.Models;
 using EvneTec.Services;
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -50,21 +51,26 @@ namespace EvneTec.Views {
 			details = feasibilityDetails;
 			BindingContext = this;
 			if (Application.Current.Properties.ContainsKey("ImgCapturePremisis")) {
-				ImgCapturePremisis = (Image)Application.Current.Properties["ImgCapturePremisis"];
+				ImgCapturePremisis = new Image { Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String((string)Application.Current.Properties["ImgCapturePremisis"]))) };
 				PreImgCapturePremisis.Source = ImgCapturePremisis.Source;
 			}
 			if (Application.Current.Properties.ContainsKey("ImgTappingPoint")) {
-				ImgTappingPoint = (Image)Application.Current.Properties["ImgTappingPoint"];
+				ImgTappingPoint = new Image { Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String((string)Application.Current.Properties["ImgTappingPoint"]))) };
 				PreImgTappingPoint.Source = ImgTappingPoint.Source;
 			}
 			if (Application.Current.Properties.ContainsKey("ImgReceivingPoint")) {
-				ImgReceivingPoint = (Image)Application.Current.Properties["ImgReceivingPoint"];
+				ImgReceivingPoint = new Image { Source = ImageSource.FromStream(() => new MemoryStream(Convert.FromBase64String((string)Application.Current.Properties["ImgReceivingPoint"]))) };
 				PreImgReceivingPoint.Source = ImgReceivingPoint.Source;
 			}
 		}
 
-		private void Button_Clicked(object sender, EventArgs e) {
-			_ = Task.Run(async () => await DataStore.Submit(details)).Result;
+		private async void Button_Clicked(object sender, EventArgs e) {
+			try {
+				await DataStore.Submit(details);
+			}
+			catch (Exception ex) {
+				await DisplayAlert("Error", ex.Message, "OK");
+			}
 		}
 	}
 }

@@ -392,6 +392,7 @@ namespace EvneTec.Views
             if (Application.Current.Properties.Count == 0 || !Application.Current.Properties.ContainsKey("mobileNumber"))
             {
                 await Navigation.PushAsync(new Login());
+                return;
             }
 
             base.OnAppearing();
@@ -418,7 +419,7 @@ namespace EvneTec.Views
             {
                 viewModel.feasibilityDetails.AcceptedPlotAreaInSqMtrsSpecified = true;
             }
-            viewModel.feasibilityDetails.AcceptedPlotAreaInYards = string.IsNullOrEmpty(viewModel.DefaultFields.PlotArea) ? 0 : Convert.ToInt32(viewModel.DefaultFields.PlotArea);
+            viewModel.feasibilityDetails.AcceptedPlotAreaInYards = string.IsNullOrEmpty(viewModel.DefaultFields.PlotArea) ? 0 : Convert.ToDecimal(viewModel.DefaultFields.PlotArea);
             if (viewModel.feasibilityDetails.AcceptedPlotAreaInYards != 0)
             {
                 viewModel.feasibilityDetails.AcceptedPlotAreaInYardsSpecified = true;
@@ -436,7 +437,7 @@ namespace EvneTec.Views
                 FirstOrDefault(x => x.Description == viewModel.DefaultFields.CategoryType);
                 int selectExemptedCategory = Array.FindIndex(viewModel.categories.ToArray(), row => row.Description == viewModel.DefaultFields.CategoryType);
                 Picker_Category.SelectedIndex = selectExemptedCategory;
-                await viewModel.GetCategoryWiseAllWaterSizes(item.Code);
+                await viewModel.GetCategoryWiseAllWaterSizes(item?.Code);
 
                 int selectWaterPipeSize = Array.FindIndex(viewModel.pipeSizeWater.ToArray(), row => row.Description == viewModel.DefaultFields.WaterPipeSize);
                 Picker_PipeSizeWater.SelectedIndex = selectWaterPipeSize;

@@ -90,7 +90,7 @@ namespace EvneTec.Views
         {
             try
             {
-                if (viewModel.Otp == OTP.Text)
+                if (await viewModel.DataStore.ConfirmOTP(MobileNumber.Text, OTP.Text))
                 {
                     lblError.IsVisible = false;
 

@@ -195,7 +195,12 @@ namespace EvneTec.Views
             }
             catch (Exception ex)
             {
-               
+                await DisplayAlert("Error", ex.Message, "OK");
+            }
+            finally
+            {
+                viewModel.HideLoading();
+                btnSave.IsEnabled = true;
             }
         }
 
@@ -420,7 +425,7 @@ namespace EvneTec.Views
 
         public void Clicked_Cancel(object sender, EventArgs e)
         {
-            this.BindingContext = new RoadCutting();
+            this.BindingContext = viewModel.RoadCutting = new RoadCutting();
 
             BtnCaptureImage.IsVisible = true;
             BtnReCaptureImage.IsVisible = false;

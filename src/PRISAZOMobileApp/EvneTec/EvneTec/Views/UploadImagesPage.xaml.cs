@@ -136,7 +136,7 @@ namespace EvneTec.Views
 
                             if (requestFrom == "capturePremisis")
                             {
-                                Application.Current.Properties["ImgCapturePremisis"] = img;
+                                Application.Current.Properties["ImgCapturePremisis"] = imgToString;
 
                                 await Application.Current.SavePropertiesAsync();
                                 viewModel.ImgCapturePremisisModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
@@ -156,7 +156,7 @@ namespace EvneTec.Views
                             }
                             else if (requestFrom == "tappingPoint")
                             {
-                                Application.Current.Properties["ImgTappingPoint"] = img;
+                                Application.Current.Properties["ImgTappingPoint"] = imgToString;
 
                                 await Application.Current.SavePropertiesAsync();
                                 viewModel.ImgTappingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
@@ -175,7 +175,7 @@ namespace EvneTec.Views
                             }
                             else
                             {
-                                Application.Current.Properties["ImgReceivingPoint"] = img;
+                                Application.Current.Properties["ImgReceivingPoint"] = imgToString;
 
                                 await Application.Current.SavePropertiesAsync();
                                 viewModel.ImgReceivingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
@@ -248,7 +248,7 @@ namespace EvneTec.Views
 
                         if (requestFrom == "capturePremisis")
                         {
-                            Application.Current.Properties["ImgCapturePremisis"] = img;
+                            Application.Current.Properties["ImgCapturePremisis"] = imgToString;
 
                             await Application.Current.SavePropertiesAsync();
                             viewModel.ImgCapturePremisisModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
@@ -266,7 +266,7 @@ namespace EvneTec.Views
                         }
                         else if (requestFrom == "tappingPoint")
                         {
-                            Application.Current.Properties["ImgTappingPoint"] = img;
+                            Application.Current.Properties["ImgTappingPoint"] = imgToString;
 
                             await Application.Current.SavePropertiesAsync();
                             viewModel.ImgTappingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
@@ -284,7 +284,7 @@ namespace EvneTec.Views
                         }
                         else
                         {
-                            Application.Current.Properties["ImgReceivingPoint"] = img;
+                            Application.Current.Properties["ImgReceivingPoint"] = imgToString;
 
                             await Application.Current.SavePropertiesAsync();
                             viewModel.ImgReceivingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);

@@ -44,7 +44,7 @@ namespace EvneTec.Helpers
                     PositionStatus = "Canceled";
                 }
             }
-
+            await geolocator.StopListeningAsync();
         }
         #endregion
     }

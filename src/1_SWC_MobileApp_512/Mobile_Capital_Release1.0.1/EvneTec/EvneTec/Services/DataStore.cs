@@ -303,7 +303,7 @@ namespace EvneTec.Services
             }
             catch (Exception)
             {
-
+                throw;
             }
             return result;
         }
