@@ -127,7 +127,7 @@ namespace EvneTec.Tests
             Assert.Null(phone.App.WaitingAlert);
             Assert.Equal("Pending for Feasibility", Status("FN1001"));
             phone.App.Pick("Picker_ConnectionComesUnder", 1);
-            Assert.True(phone.App.Find<StackLayout>("MIDCharges_stackoverflow").IsVisible);
+            Assert.True(phone.App.Find<StackLayout>("MIDCharges_stackLayout").IsVisible);
             Assert.False(Shown(phone, "ReqConnectionComesUnder"));
         }
 

@@ -109,11 +109,11 @@ namespace EvneTec
 		public async Task<int> GetRoadCuttingListCount()
 		{
 			var mobileNumber = JsonConvert.DeserializeObject<string>(Xamarin.Forms.Application.Current.Properties["mobileNumber"] as string);
-			var roadCutttingList = await database.Table<RoadCutting>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
-			var roadCutttingList1 =roadCutttingList;
-			var feasibilityImgList = await database.Table<FeasibilityImageDetail>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
-			roadCutttingList = roadCutttingList1 + feasibilityImgList;
-			return roadCutttingList;
+			var roadCuttingCount = await database.Table<RoadCutting>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
+			var roadCuttingCount1 =roadCuttingCount;
+			var feasibilityImgCount = await database.Table<FeasibilityImageDetail>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
+			roadCuttingCount = roadCuttingCount1 + feasibilityImgCount;
+			return roadCuttingCount;
 		}
 
 		public async Task<RoadCutting> GetRoadCuttingAsync(int id)

@@ -26,7 +26,7 @@ namespace EvneTec.Helpers
         #endregion
 
         #region Function
-        public async Task GetLatLog()
+        public async Task GetLatLong()
         {
             geolocator.DesiredAccuracy = 100;
 

@@ -59,7 +59,7 @@ namespace EvneTec.Models
 
         private int waterSize;
 
-        private int wewerageSize;
+        private int sewerageSize;
 
         private int sewerageLength;
 
@@ -395,11 +395,11 @@ namespace EvneTec.Models
         {
             get
             {
-                return this.wewerageSize;
+                return this.sewerageSize;
             }
             set
             {
-                this.SetProperty(ref this.wewerageSize, value);
+                this.SetProperty(ref this.sewerageSize, value);
             }
         }
 

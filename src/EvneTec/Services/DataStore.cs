@@ -36,13 +36,13 @@ namespace EvneTec.Services
             return result;
         }
 
-        public async Task<string> GetOtp(string moblienumber)
+        public async Task<string> GetOtp(string mobileNumber)
         {
             HttpClient httpclient = new HttpClient();
             string result = "";
             
             HttpResponseMessage response = new HttpResponseMessage();
-            response = await httpclient.GetAsync(Baseurl + "login/GetOTPForAuthorisedManagers?mobilenumber=" + moblienumber);
+            response = await httpclient.GetAsync(Baseurl + "login/GetOTPForAuthorisedManagers?mobilenumber=" + mobileNumber);
             if (response.IsSuccessStatusCode)
             {
                 result = await response.Content.ReadAsStringAsync();
@@ -51,12 +51,12 @@ namespace EvneTec.Services
             }
             return result;
         }
-        public async Task<bool> ConfirmOTP(string moblienumber,string otp)
+        public async Task<bool> ConfirmOTP(string mobileNumber,string otp)
         {
             HttpClient httpclient = new HttpClient();
             bool res = false;
             HttpResponseMessage response = new HttpResponseMessage();
-            response = await httpclient.GetAsync(Baseurl + "login/ConfirmOTP?mobilenumber="+moblienumber+"&otp="+otp);
+            response = await httpclient.GetAsync(Baseurl + "login/ConfirmOTP?mobilenumber="+mobileNumber+"&otp="+otp);
             if (response.IsSuccessStatusCode)
             {
                 res = JsonConvert.DeserializeObject<bool>(await response.Content.ReadAsStringAsync());
@@ -64,12 +64,12 @@ namespace EvneTec.Services
             }
             return res;
         }
-        public async Task<string> ResendOTP(string moblienumber)
+        public async Task<string> ResendOTP(string mobileNumber)
         {
             HttpClient httpclient = new HttpClient();
             string result = "";
             HttpResponseMessage response = new HttpResponseMessage();
-            response = await httpclient.GetAsync(Baseurl + "login/ResendOTP?mobileNumber=" + moblienumber);
+            response = await httpclient.GetAsync(Baseurl + "login/ResendOTP?mobileNumber=" + mobileNumber);
             if (response.IsSuccessStatusCode)
             {
                 result = await response.Content.ReadAsStringAsync();

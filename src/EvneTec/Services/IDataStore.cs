@@ -13,9 +13,9 @@ namespace EvneTec.Services
         /// </summary>
         /// <returns>services list</returns>
         Task<List<Section>> GetSectionDetails(string mobilenumber);
-        Task<string> GetOtp(string moblienumber);
-        Task<bool> ConfirmOTP(string moblienumber, string otp);
-        Task<string> ResendOTP(string moblienumber);
+        Task<string> GetOtp(string mobileNumber);
+        Task<bool> ConfirmOTP(string mobileNumber, string otp);
+        Task<string> ResendOTP(string mobileNumber);
         Task<List<Schema>> GetSchemes();
         Task<List<ConnectionCategory>> GetCategory();
         Task<List<WaterSize>> GetWaterMainSize();

@@ -60,12 +60,12 @@ namespace EvneTec.Views
             {
                 if (Application.Current.Properties.ContainsKey("sectionDetails"))
                 {
-                    var s = JsonConvert.DeserializeObject<Section>((string)Application.Current.Properties["sectionDetails"]);
+                    var savedSection = JsonConvert.DeserializeObject<Section>((string)Application.Current.Properties["sectionDetails"]);
 
-                    if (s != null)
+                    if (savedSection != null)
                     {
 
-                        int index = Array.FindIndex(viewModel.Sections.ToArray(), row => row.SectionCodeField == s.SectionCodeField);
+                        int index = Array.FindIndex(viewModel.Sections.ToArray(), row => row.SectionCodeField == savedSection.SectionCodeField);
 
                         if (index != -1)
                         {
@@ -143,12 +143,12 @@ namespace EvneTec.Views
 
                     if (Application.Current.Properties.ContainsKey("sectionDetails"))
                     {
-                        var s = JsonConvert.DeserializeObject<Section>((string)Application.Current.Properties["sectionDetails"]);
+                        var savedSection = JsonConvert.DeserializeObject<Section>((string)Application.Current.Properties["sectionDetails"]);
 
-                        if (s != null)
+                        if (savedSection != null)
                         {
 
-                            int index = Array.FindIndex(viewModel.Sections.ToArray(), row => row.SectionCodeField == s.SectionCodeField);
+                            int index = Array.FindIndex(viewModel.Sections.ToArray(), row => row.SectionCodeField == savedSection.SectionCodeField);
 
                             if (index != -1)
                             {
@@ -269,8 +269,8 @@ namespace EvneTec.Views
             try
             {
                 viewModel.ShowLoading();
-                var d = await viewModel.OfflineDataStore.RefreshData(number);
-                if (d == 0)
+                var status = await viewModel.OfflineDataStore.RefreshData(number);
+                if (status == 0)
                 {
                     await DisplayAlert("Error", "error in storing offline data, please check the internet connection and try again!", "Ok");
 

@@ -27,9 +27,9 @@ namespace EvneTec.Views
         
         private async void btnSubmit_Clicked(object sender, EventArgs e)
         {
-            bool IsL1MeasurementBookPresent = await viewModel.IsFeasibilityHeaderExistWithFileNumber(JsonConvert.DeserializeObject<string>(Xamarin.Forms.Application.Current.Properties["fileNumber"].ToString()));
+            bool isFeasibilityHeaderExist = await viewModel.IsFeasibilityHeaderExistWithFileNumber(JsonConvert.DeserializeObject<string>(Xamarin.Forms.Application.Current.Properties["fileNumber"].ToString()));
 
-            if (!IsL1MeasurementBookPresent)
+            if (!isFeasibilityHeaderExist)
             {
                 await ShowMessage("Please contact administrator, there is some issue with this file!", "Feasibility", "Ok", async () =>
                 {

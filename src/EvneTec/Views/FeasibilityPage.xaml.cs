@@ -306,7 +306,7 @@ namespace EvneTec.Views
 
                 if (selectedItem.Equals("GHMC"))
                 {
-                    MIDCharges_stackoverflow.IsVisible = false;
+                    MIDCharges_stackLayout.IsVisible = false;
                     viewModel.feasibilityDetails.MIDChargesApplAreaCodeSpecified = false;
                     viewModel.feasibilityDetails.MIDChargesApplAreaCode = 0;
                     viewModel.SelectedMIDCharges = new MIDChargesApplicableArea();
@@ -314,7 +314,7 @@ namespace EvneTec.Views
                 }
                 else
                 {
-                    MIDCharges_stackoverflow.IsVisible = true;
+                    MIDCharges_stackLayout.IsVisible = true;
                 }
 
                 viewModel.feasibilityDetails.IsConnectionOutsideGHMC = viewModel.GHMCStatus[selectedItem];
@@ -435,8 +435,8 @@ namespace EvneTec.Views
             {
                 var item = viewModel.categories.
                 FirstOrDefault(x => x.Description == viewModel.DefaultFields.CategoryType);
-                int selectExemptedCategory = Array.FindIndex(viewModel.categories.ToArray(), row => row.Description == viewModel.DefaultFields.CategoryType);
-                Picker_Category.SelectedIndex = selectExemptedCategory;
+                int selectCategory = Array.FindIndex(viewModel.categories.ToArray(), row => row.Description == viewModel.DefaultFields.CategoryType);
+                Picker_Category.SelectedIndex = selectCategory;
                 await viewModel.GetCategoryWiseAllWaterSizes(item?.Code);
 
                 int selectWaterPipeSize = Array.FindIndex(viewModel.pipeSizeWater.ToArray(), row => row.Description == viewModel.DefaultFields.WaterPipeSize);

@@ -30,8 +30,8 @@ namespace EvneTec.Views
         }
         async void Logout_Clicked(System.Object sender, System.EventArgs e)
         {
-            bool YesNo = await DisplayAlert("Logout?", "Are you sure", "Yes", "No");
-            if (YesNo)
+            bool answer = await DisplayAlert("Logout?", "Are you sure", "Yes", "No");
+            if (answer)
             {
                 App.Current.Properties.Clear();
                 await App.Current.SavePropertiesAsync();

@@ -91,7 +91,7 @@ namespace EvneTec.Views
 
         void SearchBar_OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            Boolean _isLayoutVisible = false;
+            Boolean isEmpty = false;
             if (string.IsNullOrWhiteSpace(e.NewTextValue))
             {
                 ItemsListView.ItemsSource = viewModel.PendingFilesDuplicate;
@@ -101,10 +101,10 @@ namespace EvneTec.Views
                 var filterlist = viewModel.PendingFilesDuplicate.Where(i => i.FileNumber.Contains(e.NewTextValue));
 
                 ItemsListView.ItemsSource = filterlist;
-                _isLayoutVisible = filterlist.ToList().Count==0 ? true : false;
+                isEmpty = filterlist.ToList().Count==0 ? true : false;
             }
 
-            if (_isLayoutVisible)
+            if (isEmpty)
             {
                 ItemsListView.IsVisible = false;
                 NoFilesMessage.IsVisible = true;

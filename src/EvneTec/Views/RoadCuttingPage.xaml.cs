@@ -126,7 +126,7 @@ namespace EvneTec.Views
         {
             try
             {
-                await location.GetLatLog();
+                await location.GetLatLong();
             }
             catch (Exception)
             {
@@ -283,21 +283,21 @@ namespace EvneTec.Views
 
             try
             {
-                Boolean type = true;
+                Boolean isValid = true;
                 if (string.IsNullOrEmpty(viewModel.RoadCutting.RoadType))
                 {
                     ReqroadType.IsVisible = true;
-                    type = false;
+                    isValid = false;
                 }
                 if (string.IsNullOrEmpty(TxtCuttingWidth.Text) || Convert.ToDecimal(TxtCuttingWidth.Text) == 0)
                 {
                     ReqCuttingWidth.IsVisible = true;
-                    type = false;
+                    isValid = false;
                 }
                 if (string.IsNullOrEmpty(TxtCuttingLength.Text) || Convert.ToDecimal(TxtCuttingLength.Text) == 0)
                 {
                     ReqCuttingLength.IsVisible = true;
-                    type = false;
+                    isValid = false;
                 }
 
                 if (string.IsNullOrEmpty(TxtCuttingDepth.Text) || Convert.ToDecimal(TxtCuttingDepth.Text) == 0)
@@ -313,14 +313,14 @@ namespace EvneTec.Views
                         ReqLayers.IsVisible = false;
                         ReqDepth.IsVisible = true;
                     }
-                    type = false;
+                    isValid = false;
                 }
                 if(string.IsNullOrEmpty(viewModel.RoadCutting.ImagePath))
                 {
                     ReqImgRoadCutting.IsVisible = true;
-                    type = false;
+                    isValid = false;
                 }
-                 if(!type)
+                 if(!isValid)
                 {
                     return;
                 }

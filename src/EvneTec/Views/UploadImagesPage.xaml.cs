@@ -74,7 +74,7 @@ namespace EvneTec.Views
         {
             try
             {
-                await viewModel.location.GetLatLog();
+                await viewModel.location.GetLatLong();
             }
             catch (Exception ex)
             {
@@ -124,8 +124,8 @@ namespace EvneTec.Views
                             }
 
 
-                            var lattitude = viewModel.location.PositionLatitude.ToString();
-                            var longittude = viewModel.location.PositionLongitude.ToString();
+                            var latitude = viewModel.location.PositionLatitude.ToString();
+                            var longitude = viewModel.location.PositionLongitude.ToString();
                             img.Source = ImageSource.FromStream(() =>
                             {
                                 return new MemoryStream(resizedImage);
@@ -141,8 +141,8 @@ namespace EvneTec.Views
                                 await Application.Current.SavePropertiesAsync();
                                 viewModel.ImgCapturePremisisModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
                                 viewModel.ImgCapturePremisisModel.EmpId = viewModel.section.EmpIdField;
-                                viewModel.ImgCapturePremisisModel.ImageLatitude = lattitude;
-                                viewModel.ImgCapturePremisisModel.ImageLongitude = longittude;
+                                viewModel.ImgCapturePremisisModel.ImageLatitude = latitude;
+                                viewModel.ImgCapturePremisisModel.ImageLongitude = longitude;
                                 viewModel.ImgCapturePremisisModel.ImagePath = file.Path;
                                 viewModel.ImgCapturePremisisModel.UploadedImageName = file.Path.Split('/').Last();
                                 viewModel.ImgCapturePremisisModel.Image = imgToString;
@@ -161,8 +161,8 @@ namespace EvneTec.Views
                                 await Application.Current.SavePropertiesAsync();
                                 viewModel.ImgTappingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
                                 viewModel.ImgTappingPointModel.EmpId = viewModel.section.EmpIdField;
-                                viewModel.ImgTappingPointModel.ImageLatitude = lattitude;
-                                viewModel.ImgTappingPointModel.ImageLongitude = longittude;
+                                viewModel.ImgTappingPointModel.ImageLatitude = latitude;
+                                viewModel.ImgTappingPointModel.ImageLongitude = longitude;
                                 viewModel.ImgTappingPointModel.ImagePath = file.Path;
                                 viewModel.ImgTappingPointModel.UploadedImageName = file.Path.Split('/').Last();
                                 viewModel.ImgTappingPointModel.Image = imgToString;
@@ -180,8 +180,8 @@ namespace EvneTec.Views
                                 await Application.Current.SavePropertiesAsync();
                                 viewModel.ImgReceivingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
                                 viewModel.ImgReceivingPointModel.EmpId = viewModel.section.EmpIdField;
-                                viewModel.ImgReceivingPointModel.ImageLatitude = lattitude;
-                                viewModel.ImgReceivingPointModel.ImageLongitude = longittude;
+                                viewModel.ImgReceivingPointModel.ImageLatitude = latitude;
+                                viewModel.ImgReceivingPointModel.ImageLongitude = longitude;
                                 viewModel.ImgReceivingPointModel.ImagePath = file.Path;
                                 viewModel.ImgReceivingPointModel.UploadedImageName = file.Path.Split('/').Last();
                                 viewModel.ImgReceivingPointModel.Image = imgToString;
@@ -236,8 +236,8 @@ namespace EvneTec.Views
                             });
                             return false;
                         }
-                        var lattitude = viewModel.location.PositionLatitude.ToString();
-                        var longittude = viewModel.location.PositionLongitude.ToString();
+                        var latitude = viewModel.location.PositionLatitude.ToString();
+                        var longitude = viewModel.location.PositionLongitude.ToString();
                         img.Source = ImageSource.FromStream(() =>
                         {
                             return new MemoryStream(resizedImage);
@@ -253,8 +253,8 @@ namespace EvneTec.Views
                             await Application.Current.SavePropertiesAsync();
                             viewModel.ImgCapturePremisisModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
                             viewModel.ImgCapturePremisisModel.EmpId = viewModel.section.EmpIdField;
-                            viewModel.ImgCapturePremisisModel.ImageLatitude = lattitude;
-                            viewModel.ImgCapturePremisisModel.ImageLongitude = longittude;
+                            viewModel.ImgCapturePremisisModel.ImageLatitude = latitude;
+                            viewModel.ImgCapturePremisisModel.ImageLongitude = longitude;
                             viewModel.ImgCapturePremisisModel.ImagePath = file.Path;
                             viewModel.ImgCapturePremisisModel.UploadedImageName = file.Path.Split('/').Last();
                             viewModel.ImgCapturePremisisModel.Image = imgToString;
@@ -271,8 +271,8 @@ namespace EvneTec.Views
                             await Application.Current.SavePropertiesAsync();
                             viewModel.ImgTappingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
                             viewModel.ImgTappingPointModel.EmpId = viewModel.section.EmpIdField;
-                            viewModel.ImgTappingPointModel.ImageLatitude = lattitude;
-                            viewModel.ImgTappingPointModel.ImageLongitude = longittude;
+                            viewModel.ImgTappingPointModel.ImageLatitude = latitude;
+                            viewModel.ImgTappingPointModel.ImageLongitude = longitude;
                             viewModel.ImgTappingPointModel.ImagePath = file.Path;
                             viewModel.ImgTappingPointModel.UploadedImageName = file.Path.Split('/').Last();
                             viewModel.ImgTappingPointModel.Image = imgToString;
@@ -289,8 +289,8 @@ namespace EvneTec.Views
                             await Application.Current.SavePropertiesAsync();
                             viewModel.ImgReceivingPointModel.FileNumber = JsonConvert.DeserializeObject<string>(Application.Current.Properties["fileNumber"] as string);
                             viewModel.ImgReceivingPointModel.EmpId = viewModel.section.EmpIdField;
-                            viewModel.ImgReceivingPointModel.ImageLatitude = lattitude;
-                            viewModel.ImgReceivingPointModel.ImageLongitude = longittude;
+                            viewModel.ImgReceivingPointModel.ImageLatitude = latitude;
+                            viewModel.ImgReceivingPointModel.ImageLongitude = longitude;
                             viewModel.ImgReceivingPointModel.ImagePath = file.Path;
                             viewModel.ImgReceivingPointModel.UploadedImageName = file.Path.Split('/').Last();
                             viewModel.ImgReceivingPointModel.Image = imgToString;
