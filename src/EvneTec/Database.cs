@@ -80,8 +80,7 @@ namespace EvneTec
 
 		public async Task<List<ConnectionFeasibilityRoadCuttingCharges>> GetRoadCuttingChargesList(string fileNumber)
 		{
-			List<ConnectionFeasibilityRoadCuttingCharges> RoadCuttingCharges = new List<ConnectionFeasibilityRoadCuttingCharges>();
-			RoadCuttingCharges = await App.Database.GetConnectionFeasibilityRoadCuttingChargesList(fileNumber);
+			List<ConnectionFeasibilityRoadCuttingCharges> RoadCuttingCharges = await App.Database.GetConnectionFeasibilityRoadCuttingChargesList(fileNumber);
 
 			foreach (var item in RoadCuttingCharges)
 			{
@@ -110,9 +109,8 @@ namespace EvneTec
 		{
 			var mobileNumber = JsonConvert.DeserializeObject<string>(Xamarin.Forms.Application.Current.Properties["mobileNumber"] as string);
 			var roadCuttingCount = await database.Table<RoadCutting>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
-			var roadCuttingCount1 =roadCuttingCount;
 			var feasibilityImgCount = await database.Table<FeasibilityImageDetail>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
-			roadCuttingCount = roadCuttingCount1 + feasibilityImgCount;
+			roadCuttingCount = roadCuttingCount + feasibilityImgCount;
 			return roadCuttingCount;
 		}
 
@@ -134,7 +132,7 @@ namespace EvneTec
 		public async Task<int> DeleteRoadCuttingAsync(RoadCutting item)
 		{
 			int result = 0;
-			try { result = await database.DeleteAsync(item); } catch (Exception e1) { var m = e1.Message; };
+			try { result = await database.DeleteAsync(item); } catch (Exception) { };
 			return result;
 		}
 		#endregion

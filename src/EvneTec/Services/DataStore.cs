@@ -41,8 +41,7 @@ namespace EvneTec.Services
             HttpClient httpclient = new HttpClient();
             string result = "";
             
-            HttpResponseMessage response = new HttpResponseMessage();
-            response = await httpclient.GetAsync(Baseurl + "login/GetOTPForAuthorisedManagers?mobilenumber=" + mobileNumber);
+            HttpResponseMessage response = await httpclient.GetAsync(Baseurl + "login/GetOTPForAuthorisedManagers?mobilenumber=" + mobileNumber);
             if (response.IsSuccessStatusCode)
             {
                 result = await response.Content.ReadAsStringAsync();
@@ -55,8 +54,7 @@ namespace EvneTec.Services
         {
             HttpClient httpclient = new HttpClient();
             bool res = false;
-            HttpResponseMessage response = new HttpResponseMessage();
-            response = await httpclient.GetAsync(Baseurl + "login/ConfirmOTP?mobilenumber="+mobileNumber+"&otp="+otp);
+            HttpResponseMessage response = await httpclient.GetAsync(Baseurl + "login/ConfirmOTP?mobilenumber="+mobileNumber+"&otp="+otp);
             if (response.IsSuccessStatusCode)
             {
                 res = JsonConvert.DeserializeObject<bool>(await response.Content.ReadAsStringAsync());
@@ -68,8 +66,7 @@ namespace EvneTec.Services
         {
             HttpClient httpclient = new HttpClient();
             string result = "";
-            HttpResponseMessage response = new HttpResponseMessage();
-            response = await httpclient.GetAsync(Baseurl + "login/ResendOTP?mobileNumber=" + mobileNumber);
+            HttpResponseMessage response = await httpclient.GetAsync(Baseurl + "login/ResendOTP?mobileNumber=" + mobileNumber);
             if (response.IsSuccessStatusCode)
             {
                 result = await response.Content.ReadAsStringAsync();
@@ -81,8 +78,7 @@ namespace EvneTec.Services
         public async Task<List<Models.Section>> GetSectionDetails(string mobilenumber)
         {
             HttpClient httpclient = new HttpClient();
-            List<Models.Section> _section = new List<Section>();
-            _section = await App.Database.GetSectionDetails();
+            List<Models.Section> _section = await App.Database.GetSectionDetails();
             if (_section.Count == 0)
             {
                 HttpResponseMessage response = await httpclient.GetAsync(Baseurl + "Feasibility/GetSectionDetails?mobileNumber=" + mobilenumber);

@@ -51,8 +51,7 @@ namespace EvneTec.Services
         }
         public async Task<List<PendingFiles>> GetPendingFiles(string sectionCode,string category)
         {
-            List<PendingFiles> pendingFiles = new List<PendingFiles>();
-            pendingFiles = await App.Database.GetPendingFiles(sectionCode, category);
+            List<PendingFiles> pendingFiles = await App.Database.GetPendingFiles(sectionCode, category);
 
             return pendingFiles;
         }
@@ -71,15 +70,13 @@ namespace EvneTec.Services
         }
         public async Task<List<MobileAppCategoryCount>> GetCategoryFileCountBasedonSection(string sectionCode)
         {
-            List<MobileAppCategoryCount> pendingFiles = new List<MobileAppCategoryCount>();
-            pendingFiles = await App.Database.GetCategoryFileCountBasedonSection(sectionCode);
+            List<MobileAppCategoryCount> pendingFiles = await App.Database.GetCategoryFileCountBasedonSection(sectionCode);
 
             return pendingFiles;
         }
         public async Task<List<ConnectionFeasibilityRoadCuttingCharges>> GetRoadCuttingChargesList(string fileNumber)
         {
-            List<ConnectionFeasibilityRoadCuttingCharges> pendingFiles = new List<ConnectionFeasibilityRoadCuttingCharges>();
-            pendingFiles = await App.Database.GetConnectionFeasibilityRoadCuttingChargesList(fileNumber);
+            List<ConnectionFeasibilityRoadCuttingCharges> pendingFiles = await App.Database.GetConnectionFeasibilityRoadCuttingChargesList(fileNumber);
             foreach (var item in pendingFiles)
             {
                 if (item.RoadType == "BT")
@@ -97,8 +94,7 @@ namespace EvneTec.Services
         }
         public async Task<List<FeasibilityImageDetail>> GetFeasibilityImgListByFileNumberAsync(string fileNumber)
         {
-            List<FeasibilityImageDetail> feasibilityImageDetails = new List<FeasibilityImageDetail>();
-            feasibilityImageDetails = await App.Database.GetFeasibilityImgListByFileNumberAsync(fileNumber);
+            List<FeasibilityImageDetail> feasibilityImageDetails = await App.Database.GetFeasibilityImgListByFileNumberAsync(fileNumber);
             return feasibilityImageDetails;
         }
 

@@ -21,7 +21,7 @@ namespace EvneTec.Views
         {
             InitializeComponent();
 
-            if(Device.RuntimePlatform == "iOS")
+            if(Device.RuntimePlatform == Device.iOS)
             {
                 btnFeasibility.BackgroundColor = Color.FromHex("#CFCECF");
                 btnFileStatus.BackgroundColor = Color.FromHex("#CFCECF");
@@ -85,7 +85,7 @@ namespace EvneTec.Views
                 btnFeasibility.IsEnabled = true;
                 btnFileStatus.IsEnabled = true;
                 btnOfflineFiles.IsEnabled = true;
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     btnFeasibility.BackgroundColor = Color.Blue;
                     btnFileStatus.BackgroundColor = Color.Blue;
@@ -95,7 +95,7 @@ namespace EvneTec.Views
             }
             else
             {
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     btnFeasibility.BackgroundColor = Color.FromHex("#CFCECF");
                     btnFileStatus.BackgroundColor = Color.FromHex("#CFCECF");

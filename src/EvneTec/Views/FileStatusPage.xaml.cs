@@ -48,8 +48,7 @@ namespace EvneTec.Views
             else
             {
                 reqField.IsVisible = false;
-                List<PendingConnApp> connApps = new List<PendingConnApp>();
-                connApps = await DataStore.GetFileStatus(txtfileNumber.Text);
+                List<PendingConnApp> connApps = await DataStore.GetFileStatus(txtfileNumber.Text);
                 if (connApps.Count != 0)
                 {
                     lblFileStatus.Text = connApps[0].ConnStatusDescField;

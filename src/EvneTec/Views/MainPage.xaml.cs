@@ -34,7 +34,7 @@ namespace EvneTec
             }
             else
             {
-                Detail = new NavigationPage(Activator.CreateInstance(typeof(CategoryorFileStatusPage)) as Page);
+                Detail = new NavigationPage(new CategoryorFileStatusPage());
             }
 
             

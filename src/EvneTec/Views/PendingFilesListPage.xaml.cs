@@ -59,7 +59,7 @@ namespace EvneTec.Views
                 await Navigation.PushAsync(new Login());
             }
             viewModel.LoadItemsCommand.Execute(null);
-            if(Xamarin.Forms.Device.RuntimePlatform == "Android")
+            if(Xamarin.Forms.Device.RuntimePlatform == Device.Android)
             {
                 searchbar.HeightRequest = 40;
             }

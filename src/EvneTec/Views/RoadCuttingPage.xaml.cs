@@ -57,7 +57,6 @@ namespace EvneTec.Views
         GetLocation location;       
         public RoadCuttingPage()
         {
-            this.location = new GetLocation();
             location = new GetLocation();
             InitializeComponent();
             try

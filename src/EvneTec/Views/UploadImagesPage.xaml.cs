@@ -80,7 +80,6 @@ namespace EvneTec.Views
             {
 
             }
-            var isSuccess = viewModel.location.PositionStatus == "Canceled" ? false : true;
         }
         private async Task TakePicture(Image img, string requestFrom)
         {
@@ -318,15 +317,15 @@ namespace EvneTec.Views
         }
         protected void OnTapGestureImgCapturePremisis(System.Object sender, System.EventArgs args)
         {
-            var x = TakePicture(ImgCapturePremisis, "capturePremisis");
+            _ = TakePicture(ImgCapturePremisis, "capturePremisis");
         }
         protected void OnTapGestureImgTappingPoint(System.Object sender, System.EventArgs args)
         {
-            var x = TakePicture(ImgTappingPoint, "tappingPoint");
+            _ = TakePicture(ImgTappingPoint, "tappingPoint");
         }
         protected void OnTapGestureImgReceivingPoint(System.Object sender, System.EventArgs args)
         {
-            var x = TakePicture(ImgReceivingPoint, "receivingPoint");
+            _ = TakePicture(ImgReceivingPoint, "receivingPoint");
         }
 
         public async Task ShowMessage(string message, string title, string buttonText, Action afterHideCallback)
