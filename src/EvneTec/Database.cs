@@ -110,8 +110,7 @@ namespace EvneTec
 			var mobileNumber = JsonConvert.DeserializeObject<string>(Xamarin.Forms.Application.Current.Properties["mobileNumber"] as string);
 			var roadCuttingCount = await database.Table<RoadCutting>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
 			var feasibilityImgCount = await database.Table<FeasibilityImageDetail>().Where(i => i.MobileNumber == mobileNumber).CountAsync();
-			roadCuttingCount = roadCuttingCount + feasibilityImgCount;
-			return roadCuttingCount;
+			return roadCuttingCount + feasibilityImgCount;
 		}
 
 		public async Task<RoadCutting> GetRoadCuttingAsync(int id)
